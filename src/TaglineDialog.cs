@@ -30,8 +30,14 @@ namespace WordpressPlugin
       this.BlogContext = context;
       this.properties = properties;
       // Sets the grey placeholder text on the Win32 edit control; using Handle here creates the
-      // window if it does not exist yet.
-      SendMessage(this.textBoxTwitterName.Handle, EM_SETCUEBANNER, 0, "Enter Twitter Name");
+      // window if it does not exist yet. Where user32 has no SendMessage (Mono), there is no banner.
+      try
+      {
+        SendMessage(this.textBoxTwitterName.Handle, EM_SETCUEBANNER, 0, "Enter Twitter Name");
+      }
+      catch (EntryPointNotFoundException)
+      {
+      }
       this.Text = "Edit blog title and tagline for " + context.PublishingContext.BlogName;
     }
 

@@ -2,6 +2,7 @@
 // keeps them in the registry, keeps each plug-in's options there between runs, loads a plug-in
 // assembly, finds a plug-in by its [WriterPlugin] name and does what the host does at publish.
 using System;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -47,6 +48,13 @@ namespace WriterHost
         /// <summary>Creates the plug-in whose [WriterPlugin] name is given and initializes it with its options.</summary>
         public static WriterPlugin Load(string assemblyPath, string name)
         {
+            // The plug-in's own dependencies are found beside it, whatever version it asks for.
+            string folder = Path.GetDirectoryName(Path.GetFullPath(assemblyPath));
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+            {
+                string path = Path.Combine(folder, new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(path) ? Assembly.LoadFrom(path) : null;
+            };
             foreach (Type type in Assembly.LoadFrom(assemblyPath).GetTypes())
             {
                 var attribute = (WriterPluginAttribute)Attribute.GetCustomAttribute(type, typeof(WriterPluginAttribute));
