@@ -60,14 +60,24 @@ namespace WordpressPlugin
 
         /// <summary>
         /// Uri.TryCreate rejects relative or malformed text, and the scheme check keeps
-        /// Process.Start from launching files or other protocol handlers.
+        /// Process.Start from launching files or other protocol handlers. Where the runtime cannot
+        /// open a URL itself (Mono), the desktop's xdg-open is handed the link.
         /// </summary>
         private static void OpenLink(string link)
         {
             Uri uri;
             if (Uri.TryCreate(link, UriKind.Absolute, out uri)
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
-                Process.Start(uri.AbsoluteUri);
+            {
+                try
+                {
+                    Process.Start(uri.AbsoluteUri);
+                }
+                catch (Win32Exception)
+                {
+                    Process.Start("xdg-open", "\"" + uri.AbsoluteUri + "\"");
+                }
+            }
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace WriterHost
         }
     }
 
-    class PublishingContext : IPublishingContext, IPostInfo
+    public class PublishingContext : IPublishingContext, IPostInfo
     {
         public PublishingContext(string accountId, string postId)
         {
