@@ -95,10 +95,7 @@ public class CommentManagementTests : Driver
 
         File.Delete(opened);
         foreach (string link in new[] { "file:///etc/passwd", "mailto:a@example.com", "/relative" })
-        {
-            var control = new CommentControl(new Comment { Link = link, Status = CommentStatus.hold });
-            Raise(Find<LinkLabel>(control, "labelHeading"), "OnClick", EventArgs.Empty);
-        }
+            OnUi(() => Raise(Find<LinkLabel>(new CommentControl(new Comment { Link = link, Status = CommentStatus.hold }), "labelHeading"), "OnClick", EventArgs.Empty));
         System.Threading.Thread.Sleep(1000);
         Assert.False(File.Exists(opened));
     }

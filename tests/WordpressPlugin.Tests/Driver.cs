@@ -46,6 +46,8 @@ public abstract class Driver : IDisposable
 
     protected Driver()
     {
+        // Every control is made on the UI thread, so that the first one does not tie Windows Forms' synchronization context to a test's thread.
+        Assert.NotNull(Ui);
         Host.SaveAccount(Account, "http://127.0.0.1:8080/", Api, "1", "admin", "Plug-in Test Blog");
         Process.Start("php", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../scripts/seed.php") + " reset").WaitForExit();
     }
@@ -124,6 +126,7 @@ public abstract class Driver : IDisposable
             Assert.True(DateTime.Now < until, "timed out");
     }
 
+    protected static void OnUi(Action a) { On(Ui, a); }
     protected static T On<T>(Control control, Func<T> f) { return control.InvokeRequired ? (T)control.Invoke(f) : f(); }
     protected static void On(Control control, Action a) { On(control, () => { a(); return 0; }); }
     protected static T Find<T>(Control parent, string name) where T : Control { return (T)parent.Controls.Find(name, true).Single(); }

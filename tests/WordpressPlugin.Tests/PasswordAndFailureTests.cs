@@ -1,0 +1,76 @@
+using System.Windows.Forms;
+using Microsoft.Win32;
+using WordpressPlugin;
+using WriterHost;
+using Xunit;
+
+public class PasswordAndFailureTests : Driver
+{
+    const string SavedPassword = @"Software\Microsoft\WordpressPlugin\" + Account;
+
+    static void ForgetPassword()
+    {
+        XmlRpcHelper.ClearSavedPassword(new BlogContext(new PublishingContext(Account, "100")));
+    }
+
+    TaglineDialog OpenTitle(bool answerPassword)
+    {
+        Publish("Change Blog Title");
+        return WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", answerPassword);
+    }
+
+    void Cancel(Form form)
+    {
+        On(form, () => Find<Button>(form, "buttonCancel").PerformClick());
+        Finished();
+    }
+
+    [Fact]
+    public void AsksForThePasswordOnceSavesItProtectedForTheNextRunAndForgetsItOnA403()
+    {
+        ForgetPassword();
+        Publish("Change Blog Title");
+        AnswerPassword("password", true);
+        Cancel(WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", false));
+        Cancel(OpenTitle(false));
+        string saved = Registry.CurrentUser.GetValue(SavedPassword) as string;
+        Assert.NotNull(saved);
+        Assert.DoesNotContain("password", saved);
+
+        NewRun();
+        Cancel(OpenTitle(false));
+
+        ForgetPassword();
+        Publish("Change Blog Title");
+        AnswerPassword("wrong", true);
+        Assert.Equal("Error while contacting blog service", AnswerMessageBox());
+        Finished();
+        Assert.Null(Registry.CurrentUser.GetValue(SavedPassword));
+    }
+
+    [Fact]
+    public void AnUnreadableSavedPasswordIsAskedForAgain()
+    {
+        Registry.CurrentUser.SetValue(SavedPassword, "not a protected password");
+        NewRun();
+        Publish("Change Blog Title");
+        AnswerPassword("password", false);
+        Cancel(WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", false));
+    }
+
+    [Fact]
+    public void AFailureIsShownAndTheActionCancelled()
+    {
+        // An account found by its own home page, whose API address answers nothing.
+        Host.SaveAccount("unreachable-blog", "http://unreachable.example/", "http://127.0.0.1:9/xmlrpc.php", "1", "admin", "Unreachable Blog");
+        Publish("Change Blog Title", "100", "unreachable-blog");
+        Assert.Equal("Error while contacting blog service", AnswerMessageBox());
+        Finished();
+
+        // A fault reply: the blog has no such post, and no fields dialog opens.
+        Publish("Custom Fields", "99999");
+        Assert.Equal("Error while contacting blog service", AnswerMessageBox());
+        Finished();
+        Assert.Empty(Application.OpenForms);
+    }
+}
