@@ -63,6 +63,8 @@ public class PasswordAndFailureTests : Driver
     {
         // An account found by its own home page, whose API address answers nothing.
         Host.SaveAccount("unreachable-blog", "http://unreachable.example/", "http://127.0.0.1:9/xmlrpc.php", "1", "admin", "Unreachable Blog");
+        Assert.Equal("http://127.0.0.1:9/xmlrpc.php", new BlogContext(new PublishingContext("unreachable-blog", "100")).PostApiUrl);
+        Assert.Equal("http://127.0.0.1:8080/xmlrpc.php", new BlogContext(new PublishingContext(Account, "100")).PostApiUrl);
         Publish("Change Blog Title", "100", "unreachable-blog");
         Assert.Equal("Error while contacting blog service", AnswerMessageBox());
         Finished();
