@@ -11,7 +11,7 @@ public class BlogTitleTests : Driver
     TaglineDialog OpenTitle()
     {
         Publish("Change Blog Title");
-        return WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "");
+        return TitleDialog();
     }
 
     static string[] BlogTitleAndTagline()
@@ -56,7 +56,7 @@ public class BlogTitleTests : Driver
         Assert.Equal("Just another test blog", Text(dialog, "textBoxTagline"));
         Import(dialog, "janedoe");
         Assert.Equal("Plain words from Jane", Text(dialog, "textBoxTagline"));
-        On(dialog, () => Find<Button>(dialog, "buttonCancel").PerformClick());
+        Click(dialog, "buttonCancel");
         Finished();
 
         dialog = OpenTitle();

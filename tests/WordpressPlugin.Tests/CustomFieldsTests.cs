@@ -26,11 +26,6 @@ public class CustomFieldsTests : Driver
         return Grid(form).Rows.Cast<DataGridViewRow>().Single(r => !r.IsNewRow && (string)r.Cells[1].Value == key);
     }
 
-    static void Answer(Form form, string button)
-    {
-        On(form, () => Find<Button>(form, button).PerformClick());
-    }
-
     /// <summary>The test post's custom fields on the blog, as key=value.</summary>
     static string[] BlogFields()
     {
@@ -52,13 +47,13 @@ public class CustomFieldsTests : Driver
             Fields(form).Add(new CustomField { Key = "weather", Value = "rain" });
             Fields(form).Add(new CustomField { Key = "", Value = "keyless" });
         });
-        Answer(form, "buttonOK");
+        Click(form, "buttonOK");
         Finished();
         Assert.Equal(new[] { "Mood Today=sunny", "mood=glad", "weather=rain" }, BlogFields());
 
         form = OpenFields();
         On(form, () => Row(form, "mood").Cells[2].Value = "sad");
-        Answer(form, "buttonCancel");
+        Click(form, "buttonCancel");
         Finished();
         Assert.Equal(new[] { "Mood Today=sunny", "mood=glad", "weather=rain" }, BlogFields());
     }
@@ -68,7 +63,7 @@ public class CustomFieldsTests : Driver
     {
         CustomFieldsForm form = OpenFields();
         On(form, () => Row(form, "Mood Today").Cells[2].Value = "cloudy");
-        Answer(form, "buttonOK");
+        Click(form, "buttonOK");
         Finished();
         using (RegistryKey recent = Registry.CurrentUser.OpenSubKey(Host.OptionsKey + @"\385FDF11-76DE-4a94-957B-E42E2BD82F11\recent_custom_fields"))
             Assert.Contains("Mood Today", recent.GetValueNames());
@@ -77,7 +72,7 @@ public class CustomFieldsTests : Driver
         LinkLabel link = On(form, () => Find<FlowLayoutPanel>(form, "flowLayoutPanelRecent").Controls.OfType<LinkLabel>().Single(l => l.Text == "Mood Today"));
         Raise(link, "OnClick", EventArgs.Empty);
         On(form, () => Grid(form).Rows[2].Cells[2].Value = "rainy");
-        Answer(form, "buttonOK");
+        Click(form, "buttonOK");
         Finished();
         Assert.Equal(new[] { "Mood Today=cloudy", "Mood Today=rainy", "mood=happy" }, BlogFields());
     }
@@ -123,7 +118,7 @@ public class CustomFieldsTests : Driver
         Assert.True(On(form, () => form.ClientSize.Height > code.Bottom));
         Assert.Contains("<?php $moodtoday = get_post_meta($post->ID, 'Mood Today', true); ?>", code.Text);
         Assert.Contains("<?php if($moodtoday) echo $moodtoday; ?>", code.Text);
-        Answer(form, "buttonCancel");
+        Click(form, "buttonCancel");
         Finished();
     }
 }

@@ -106,6 +106,17 @@ public abstract class Driver : IDisposable
         Gone(prompt);
     }
 
+    /// <summary>Waits for Change Blog Title's dialog to show what it loaded from the blog.</summary>
+    protected static TaglineDialog TitleDialog(bool answerPassword = true)
+    {
+        return WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", answerPassword);
+    }
+
+    protected static void Click(Form form, string button)
+    {
+        On(form, () => Find<Button>(form, button).PerformClick());
+    }
+
     /// <summary>Closes the message box that opens, and returns its caption.</summary>
     protected static string AnswerMessageBox()
     {

@@ -16,12 +16,12 @@ public class PasswordAndFailureTests : Driver
     TaglineDialog OpenTitle(bool answerPassword)
     {
         Publish("Change Blog Title");
-        return WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", answerPassword);
+        return TitleDialog(answerPassword);
     }
 
     void Cancel(Form form)
     {
-        On(form, () => Find<Button>(form, "buttonCancel").PerformClick());
+        Click(form, "buttonCancel");
         Finished();
     }
 
@@ -31,7 +31,7 @@ public class PasswordAndFailureTests : Driver
         ForgetPassword();
         Publish("Change Blog Title");
         AnswerPassword("password", true);
-        Cancel(WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", false));
+        Cancel(TitleDialog(false));
         Cancel(OpenTitle(false));
         string saved = Registry.CurrentUser.GetValue(SavedPassword) as string;
         Assert.NotNull(saved);
@@ -55,7 +55,7 @@ public class PasswordAndFailureTests : Driver
         NewRun();
         Publish("Change Blog Title");
         AnswerPassword("password", false);
-        Cancel(WaitFor<TaglineDialog>(d => Find<TextBox>(d, "textBoxBlogName").Text != "", false));
+        Cancel(TitleDialog(false));
     }
 
     [Fact]
