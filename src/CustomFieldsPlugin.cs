@@ -44,8 +44,8 @@ namespace WordpressPlugin
       {
         if (XmlRpcHelper.GetInnerTextSafe(_member.SelectSingleNode("./name")) == "custom_fields")
         {
-          // The member node is kept so its value can be replaced in place; it stays null when the
-          // post has no custom_fields member.
+          // The member node is kept so its value can be replaced in place; when the post has no
+          // custom_fields member, one is added before sending.
           customfiledsnode = _member;
           XmlNodeList custom_fields = _member.SelectNodes("./value/array/data/value/struct");
           foreach (XmlNode cfv in custom_fields)
@@ -124,6 +124,8 @@ namespace WordpressPlugin
       cfBuilder.Append("</data></array></value>");
       // Rewrites the fetched response in place, and the edited param element is sent back as the
       // post.
+      if (customfiledsnode == null)
+        customfiledsnode = xmldoc.SelectSingleNode("//methodResponse/params/param/value/struct").AppendChild(xmldoc.CreateElement("member"));
       customfiledsnode.InnerXml = cfBuilder.ToString();
       string outerXml = xmldoc.SelectSingleNode("//methodResponse/params/param").OuterXml;
       try

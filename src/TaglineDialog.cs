@@ -134,7 +134,15 @@ namespace WordpressPlugin
       XmlDocument xmldoc = new XmlDocument();
       // A null resolver stops the downloaded XML from pulling in external entities or DTDs.
       xmldoc.XmlResolver = null;
-      xmldoc.LoadXml(document);
+      try
+      {
+        xmldoc.LoadXml(document);
+      }
+      catch (XmlException)
+      {
+        // A reply that is not XML, such as an error page, leaves the tagline unchanged.
+        return;
+      }
       XmlNodeList entries = xmldoc.SelectNodes("//statuses/status/text");
       // Takes the newest entry that has no @ mention and no http: link; if none qualifies the
       // tagline is left unchanged.

@@ -191,10 +191,10 @@ namespace WordpressPlugin
 
         private static void SavePassword(BlogContext context, string password)
         {
-            Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\WordpressPlugin");
-            // The stored form is base64 of DPAPI-protected UTF-8 bytes. GetSavedPassword undoes
-            // these steps in reverse order.
-            password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), CryptKey, DataProtectionScope.LocalMachine));
+            Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\WordpressPlugin").Close();
+            // The stored form is base64 of UTF-8 bytes that DPAPI protects for the current user
+            // alone. GetSavedPassword undoes these steps in reverse order.
+            password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), CryptKey, DataProtectionScope.CurrentUser));
             Registry.CurrentUser.SetValue(WRITER_REG_PATH + context.PublishingContext.AccountId, password);
         }
 
@@ -226,7 +226,19 @@ namespace WordpressPlugin
             {
                 // Bad base64 or data that cannot be unprotected throws here. The catch turns this
                 // into null, so the caller prompts instead.
-                byte[] passwordAndUnprotectedKey = ProtectedData.Unprotect(Convert.FromBase64String(savedPassword), CryptKey,DataProtectionScope.LocalMachine);
+                byte[] stored = Convert.FromBase64String(savedPassword);
+                byte[] passwordAndUnprotectedKey;
+                try
+                {
+                    passwordAndUnprotectedKey = ProtectedData.Unprotect(stored, CryptKey, DataProtectionScope.CurrentUser);
+                }
+                catch (CryptographicException)
+                {
+                    // A password saved when it was protected for the whole machine is still read,
+                    // and saved again for the current user alone.
+                    passwordAndUnprotectedKey = ProtectedData.Unprotect(stored, CryptKey, DataProtectionScope.LocalMachine);
+                    SavePassword(context, Encoding.UTF8.GetString(passwordAndUnprotectedKey));
+                }
                 return Encoding.UTF8.GetString(passwordAndUnprotectedKey);
             }
             catch (Exception)

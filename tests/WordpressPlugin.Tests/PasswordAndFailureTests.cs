@@ -1,3 +1,6 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using WordpressPlugin;
@@ -19,6 +22,13 @@ public class PasswordAndFailureTests : Driver
         return TitleDialog(answerPassword);
     }
 
+    /// <summary>The saved password, read as DPAPI protects it for this user alone.</summary>
+    static string UnprotectForThisUser()
+    {
+        string saved = Registry.CurrentUser.GetValue(SavedPassword) as string;
+        return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(saved), new byte[6], DataProtectionScope.CurrentUser));
+    }
+
     void Cancel(Form form)
     {
         Click(form, "buttonCancel");
@@ -36,9 +46,16 @@ public class PasswordAndFailureTests : Driver
         string saved = Registry.CurrentUser.GetValue(SavedPassword) as string;
         Assert.NotNull(saved);
         Assert.DoesNotContain("password", saved);
+        Assert.Equal("password", UnprotectForThisUser());
 
         NewRun();
         Cancel(OpenTitle(false));
+
+        // One saved when it was protected for the whole machine is still used, and saved again for this user alone.
+        Registry.CurrentUser.SetValue(SavedPassword, Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes("password"), new byte[6], DataProtectionScope.LocalMachine)));
+        NewRun();
+        Cancel(OpenTitle(false));
+        Assert.Equal("password", UnprotectForThisUser());
 
         ForgetPassword();
         Publish("Change Blog Title");
