@@ -31,7 +31,7 @@ namespace WordpressPlugin
 
         public string Content;
 
-        public string CommandId;
+        public string CommentId;
 
         /// <summary>
         /// The author of the comment

@@ -59,7 +59,7 @@ namespace WordpressPlugin
                 c.Date = value;
                 break;
               case "comment_id":
-                c.CommandId = value;
+                c.CommentId = value;
                 break;
               case "content":
                 c.Content = value;

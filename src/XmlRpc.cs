@@ -106,7 +106,7 @@ namespace WordpressPlugin
                 context.BlogId, 
                 SecurityElement.Escape(context.Username), 
                 SecurityElement.Escape(GetPassword(context)), 
-                c.CommandId, 
+                c.CommentId, 
                 status != CommentStatus.delete ? string.Format(XmlRequests.WpEditCommentParam, status) : "");
             return SendRequest(xml, context);
         }
