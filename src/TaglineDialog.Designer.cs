@@ -11,7 +11,7 @@ namespace WordpressPlugin
       this.textBoxTagline = new System.Windows.Forms.TextBox();
       this.buttonSave = new System.Windows.Forms.Button();
       this.buttonCancel = new System.Windows.Forms.Button();
-      this.button1 = new System.Windows.Forms.Button();
+      this.buttonImport = new System.Windows.Forms.Button();
       this.textBoxTwitterName = new System.Windows.Forms.TextBox();
       this.SuspendLayout();
       // 
@@ -55,15 +55,15 @@ namespace WordpressPlugin
       this.buttonCancel.UseVisualStyleBackColor = true;
       this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
       // 
-      // button1
+      // buttonImport
       // 
-      this.button1.Location = new System.Drawing.Point(12, 106);
-      this.button1.Name = "button1";
-      this.button1.Size = new System.Drawing.Size(198, 29);
-      this.button1.TabIndex = 4;
-      this.button1.Text = "Import From Twitter";
-      this.button1.UseVisualStyleBackColor = true;
-      this.button1.Click += new System.EventHandler(this.button1_Click);
+      this.buttonImport.Location = new System.Drawing.Point(12, 106);
+      this.buttonImport.Name = "buttonImport";
+      this.buttonImport.Size = new System.Drawing.Size(198, 29);
+      this.buttonImport.TabIndex = 4;
+      this.buttonImport.Text = "Import From Twitter";
+      this.buttonImport.UseVisualStyleBackColor = true;
+      this.buttonImport.Click += new System.EventHandler(this.buttonImport_Click);
       // 
       // textBoxTwitterName
       // 
@@ -78,7 +78,7 @@ namespace WordpressPlugin
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
       this.ClientSize = new System.Drawing.Size(548, 240);
       this.Controls.Add(this.textBoxTwitterName);
-      this.Controls.Add(this.button1);
+      this.Controls.Add(this.buttonImport);
       this.Controls.Add(this.buttonCancel);
       this.Controls.Add(this.buttonSave);
       this.Controls.Add(this.textBoxTagline);
@@ -95,7 +95,7 @@ namespace WordpressPlugin
     private System.Windows.Forms.TextBox textBoxTagline;
     private System.Windows.Forms.Button buttonSave;
     private System.Windows.Forms.Button buttonCancel;
-    private System.Windows.Forms.Button button1;
+    private System.Windows.Forms.Button buttonImport;
     private System.Windows.Forms.TextBox textBoxTwitterName;
   }
 }

@@ -116,16 +116,16 @@ namespace WordpressPlugin
       }
     }
 
-    private void button1_Click(object sender, EventArgs e)
+    private void buttonImport_Click(object sender, EventArgs e)
     {
       // The name is stored before the download, so it is kept even when the fetch fails.
       properties.SetString("twitter_name", this.textBoxTwitterName.Text);
       WebClient client = new WebClient();
-      var data = string.Format("http://twitter.com/statuses/user_timeline/{0}.xml", this.textBoxTwitterName.Text);
+      var url = string.Format("http://twitter.com/statuses/user_timeline/{0}.xml", this.textBoxTwitterName.Text);
       string document = "";
       try
       {
-        document = client.DownloadString(data);
+        document = client.DownloadString(url);
       }
       catch (Exception)
       {
@@ -164,7 +164,7 @@ namespace WordpressPlugin
     private void textBoxTwitterName_TextChanged(object sender, EventArgs e)
     {
       // Keeps the import button disabled while there is no name to request.
-      this.button1.Enabled = !string.IsNullOrEmpty(this.textBoxTwitterName.Text);      
+      this.buttonImport.Enabled = !string.IsNullOrEmpty(this.textBoxTwitterName.Text);      
     }
 
 

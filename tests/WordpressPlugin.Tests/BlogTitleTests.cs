@@ -68,7 +68,7 @@ public class BlogTitleTests : Driver
         On(dialog, () =>
         {
             Find<TextBox>(dialog, "textBoxTwitterName").Text = name;
-            Find<Button>(dialog, "button1").PerformClick();
+            Find<Button>(dialog, "buttonImport").PerformClick();
         });
     }
 }
