@@ -12,7 +12,7 @@ namespace WordpressPlugin
     public class CommentControl : UserControl
     {
         private Label labelComment;
-        private FlowLayoutPanel flowLayoutPanel1;
+        private FlowLayoutPanel flowLayoutPanelActions;
         private LinkLabel linkLabelApprove;
         private LinkLabel linkLabelSpam;
         private LinkLabel linkLabelDelete;
@@ -169,7 +169,7 @@ namespace WordpressPlugin
         {
             this.labelHeading = new LinkLabel();
             this.labelComment = new Label();
-            this.flowLayoutPanel1 = new FlowLayoutPanel();
+            this.flowLayoutPanelActions = new FlowLayoutPanel();
             this.linkLabelApprove = new LinkLabel();
             this.linkLabelSpam = new LinkLabel();
             this.linkLabelDelete = new LinkLabel();
@@ -178,7 +178,7 @@ namespace WordpressPlugin
             this.labelAuthorLabel = new Label();
             this.labelActionsLabel = new Label();
             this.labelCommentLabel = new Label();
-            this.flowLayoutPanel1.SuspendLayout();
+            this.flowLayoutPanelActions.SuspendLayout();
             this.SuspendLayout();
             // 
             // labelHeading
@@ -206,17 +206,17 @@ namespace WordpressPlugin
             this.labelComment.Text = "label2";
             this.labelComment.TextChanged += this.labelComment_TextChanged;
             // 
-            // flowLayoutPanel1
+            // flowLayoutPanelActions
             // 
-            this.flowLayoutPanel1.Anchor = (AnchorStyles.Top | AnchorStyles.Left)
+            this.flowLayoutPanelActions.Anchor = (AnchorStyles.Top | AnchorStyles.Left)
                         | AnchorStyles.Right;
-            this.flowLayoutPanel1.Controls.Add(this.linkLabelApprove);
-            this.flowLayoutPanel1.Controls.Add(this.linkLabelSpam);
-            this.flowLayoutPanel1.Controls.Add(this.linkLabelDelete);
-            this.flowLayoutPanel1.Location = new Point(95, 60);
-            this.flowLayoutPanel1.Name = "flowLayoutPanel1";
-            this.flowLayoutPanel1.Size = new Size(345, 20);
-            this.flowLayoutPanel1.TabIndex = 3;
+            this.flowLayoutPanelActions.Controls.Add(this.linkLabelApprove);
+            this.flowLayoutPanelActions.Controls.Add(this.linkLabelSpam);
+            this.flowLayoutPanelActions.Controls.Add(this.linkLabelDelete);
+            this.flowLayoutPanelActions.Location = new Point(95, 60);
+            this.flowLayoutPanelActions.Name = "flowLayoutPanelActions";
+            this.flowLayoutPanelActions.Size = new Size(345, 20);
+            this.flowLayoutPanelActions.TabIndex = 3;
             // 
             // linkLabelApprove
             // 
@@ -329,7 +329,7 @@ namespace WordpressPlugin
             this.Controls.Add(this.labelAuthorLabel);
             this.Controls.Add(this.labelPostLabel);
             this.Controls.Add(this.labelSubheading);
-            this.Controls.Add(this.flowLayoutPanel1);
+            this.Controls.Add(this.flowLayoutPanelActions);
             this.Controls.Add(this.labelComment);
             this.Controls.Add(this.labelHeading);
             this.Font = new Font("Verdana", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
@@ -337,8 +337,8 @@ namespace WordpressPlugin
             this.Name = "CommentControl";
             this.Size = new Size(450, 115);
             this.Resize += this.CommentControl_Resize;
-            this.flowLayoutPanel1.ResumeLayout(false);
-            this.flowLayoutPanel1.PerformLayout();
+            this.flowLayoutPanelActions.ResumeLayout(false);
+            this.flowLayoutPanelActions.PerformLayout();
             this.ResumeLayout(false);
 
         }

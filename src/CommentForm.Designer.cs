@@ -22,7 +22,7 @@ namespace WordpressPlugin
       this.commentTabControl.Size = new System.Drawing.Size(500, 500);
       this.commentTabControl.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
       this.commentTabControl.TabIndex = 0;
-      this.commentTabControl.Selected += new System.Windows.Forms.TabControlEventHandler(this.commentsTabControl_Selected);
+      this.commentTabControl.Selected += new System.Windows.Forms.TabControlEventHandler(this.commentTabControl_Selected);
       // 
       // CommentForm
       // 

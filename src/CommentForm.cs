@@ -30,11 +30,11 @@ namespace WordpressPlugin
       var w = new CommentBackgroundWorker(commentTabPage, this.BlogContext);
       w.RunWorkerAsync();
     }
-    private void commentsTabControl_Selected(object sender, TabControlEventArgs e)
+    private void commentTabControl_Selected(object sender, TabControlEventArgs e)
     {
-      CommentTabPage commentsTabPage = e.TabPage as CommentTabPage;
-      if (commentsTabPage != null)
-        UpdateComments(commentsTabPage);
+      CommentTabPage commentTabPage = e.TabPage as CommentTabPage;
+      if (commentTabPage != null)
+        UpdateComments(commentTabPage);
     }
 
     protected override void Dispose(bool disposing)

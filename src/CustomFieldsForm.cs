@@ -122,7 +122,7 @@ namespace WordpressPlugin
             this.dataGridViewFields.EndEdit();
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void checkBoxPHP_CheckedChanged(object sender, EventArgs e)
         {
             using (AnchorSuspension anchorSuspension = new AnchorSuspension(dataGridViewFields, checkBoxPHP, textBoxPHPCode))
             {
@@ -242,7 +242,7 @@ namespace WordpressPlugin
             this.checkBoxPHP.TabIndex = 4;
             this.checkBoxPHP.Text = "Show PHP code for Wordpress template";
             this.checkBoxPHP.UseVisualStyleBackColor = true;
-            this.checkBoxPHP.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.checkBoxPHP.CheckedChanged += new System.EventHandler(this.checkBoxPHP_CheckedChanged);
             // 
             // buttonOK
             // 

@@ -11,7 +11,7 @@ namespace WordpressPlugin
     /// </summary>
     public class WeblogPasswordForm : Form
     {
-        private System.Windows.Forms.Label labelLabel;
+        private System.Windows.Forms.Label labelPrompt;
         private System.Windows.Forms.TextBox textBoxPassword;
         private System.Windows.Forms.Button buttonSave;
         private System.Windows.Forms.Button buttonCancel;
@@ -29,7 +29,7 @@ namespace WordpressPlugin
             InitializeComponent();
 
             // The title bar and the label both name the blog being asked about.
-            Text = labelLabel.Text = "Enter password for " + context.PublishingContext.BlogName;
+            Text = labelPrompt.Text = "Enter password for " + context.PublishingContext.BlogName;
         }
 
         private void buttonSave_Click(object sender, EventArgs e)
@@ -77,21 +77,21 @@ namespace WordpressPlugin
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(WeblogPasswordForm));
-            this.labelLabel = new System.Windows.Forms.Label();
+            this.labelPrompt = new System.Windows.Forms.Label();
             this.textBoxPassword = new System.Windows.Forms.TextBox();
             this.buttonSave = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.checkBoxPassword = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
             // 
-            // labelLabel
+            // labelPrompt
             // 
-            this.labelLabel.AutoSize = true;
-            this.labelLabel.Location = new System.Drawing.Point(12, 9);
-            this.labelLabel.Name = "labelLabel";
-            this.labelLabel.Size = new System.Drawing.Size(52, 21);
-            this.labelLabel.TabIndex = 0;
-            this.labelLabel.Text = "label1";
+            this.labelPrompt.AutoSize = true;
+            this.labelPrompt.Location = new System.Drawing.Point(12, 9);
+            this.labelPrompt.Name = "labelPrompt";
+            this.labelPrompt.Size = new System.Drawing.Size(52, 21);
+            this.labelPrompt.TabIndex = 0;
+            this.labelPrompt.Text = "label1";
             // 
             // textBoxPassword
             // 
@@ -139,7 +139,7 @@ namespace WordpressPlugin
             this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.buttonSave);
             this.Controls.Add(this.textBoxPassword);
-            this.Controls.Add(this.labelLabel);
+            this.Controls.Add(this.labelPrompt);
             this.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "WeblogPasswordForm";
