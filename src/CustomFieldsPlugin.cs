@@ -24,7 +24,7 @@ namespace WordpressPlugin
 
       BlogContext blogContext = new BlogContext(publishingContext);
 
-      XmlNode customfiledsnode = null;
+      XmlNode customFieldsNode = null;
 
       BindingList<CustomField> customFields = new BindingList<CustomField>();
 
@@ -39,15 +39,15 @@ namespace WordpressPlugin
         return;
       }
 
-      XmlNodeList _members = xmldoc.SelectNodes("//methodResponse/params/param/value/struct/member");
-      foreach (XmlNode _member in _members)
+      XmlNodeList members = xmldoc.SelectNodes("//methodResponse/params/param/value/struct/member");
+      foreach (XmlNode member in members)
       {
-        if (XmlRpcHelper.GetInnerTextSafe(_member.SelectSingleNode("./name")) == "custom_fields")
+        if (XmlRpcHelper.GetInnerTextSafe(member.SelectSingleNode("./name")) == "custom_fields")
         {
           // The member node is kept so its value can be replaced in place; when the post has no
           // custom_fields member, one is added before sending.
-          customfiledsnode = _member;
-          XmlNodeList custom_fields = _member.SelectNodes("./value/array/data/value/struct");
+          customFieldsNode = member;
+          XmlNodeList custom_fields = member.SelectNodes("./value/array/data/value/struct");
           foreach (XmlNode cfv in custom_fields)
           {
             CustomField cf = new CustomField();
@@ -77,8 +77,7 @@ namespace WordpressPlugin
         }
 
       }
-      CustomFieldsForm form = new CustomFieldsForm(customFields);
-      using (form)
+      using (CustomFieldsForm form = new CustomFieldsForm(customFields))
       {
         // Cancel discards every edit, and nothing is sent.
         if(form.ShowDialog() == DialogResult.Cancel)
@@ -95,10 +94,9 @@ namespace WordpressPlugin
 
       foreach (var field in outCustomFields)
       {
-        CustomField cF = field;
         // Ticks are 100 ns units, so dividing by 10^14 counts steps of about 116 days; e.g.
         // 6.35e17 ticks gives 6350. This keeps the number inside int.
-        RecentCustomFields[cF.Key] = (int)(DateTime.Now.Ticks / 100000000000000);
+        RecentCustomFields[field.Key] = (int)(DateTime.Now.Ticks / 100000000000000);
       }
 
       // With no keyed fields left nothing is sent, so deleting every field in the dialog leaves
@@ -106,27 +104,26 @@ namespace WordpressPlugin
       if(outCustomFields.Count == 0)
         return;
 
-      SaveRecentCustomFieldsFromProperties();
+      SaveRecentCustomFieldsToProperties();
 
       StringBuilder cfBuilder = new StringBuilder();
       cfBuilder.Append("<name>custom_fields</name><value><array><data>");
       foreach (var field in outCustomFields)
       {
-        CustomField f = field;
         cfBuilder.Append("<value><struct>");
         // Fields with an id update existing entries; fields without one are sent as new ones.
         // Every text is XML-escaped because it is spliced in as raw markup.
-        if (!string.IsNullOrEmpty(f.Id)) cfBuilder.AppendFormat("<member><name>id</name><value><string>{0}</string></value></member>", SecurityElement.Escape(f.Id));
-        cfBuilder.AppendFormat("<member><name>key</name><value><string>{0}</string></value></member>", SecurityElement.Escape(f.Key));
-        cfBuilder.AppendFormat("<member><name>value</name><value><string>{0}</string></value></member>", SecurityElement.Escape(f.Value));
+        if (!string.IsNullOrEmpty(field.Id)) cfBuilder.AppendFormat("<member><name>id</name><value><string>{0}</string></value></member>", SecurityElement.Escape(field.Id));
+        cfBuilder.AppendFormat("<member><name>key</name><value><string>{0}</string></value></member>", SecurityElement.Escape(field.Key));
+        cfBuilder.AppendFormat("<member><name>value</name><value><string>{0}</string></value></member>", SecurityElement.Escape(field.Value));
         cfBuilder.Append("</struct></value>");
       }
       cfBuilder.Append("</data></array></value>");
       // Rewrites the fetched response in place, and the edited param element is sent back as the
       // post.
-      if (customfiledsnode == null)
-        customfiledsnode = xmldoc.SelectSingleNode("//methodResponse/params/param/value/struct").AppendChild(xmldoc.CreateElement("member"));
-      customfiledsnode.InnerXml = cfBuilder.ToString();
+      if (customFieldsNode == null)
+        customFieldsNode = xmldoc.SelectSingleNode("//methodResponse/params/param/value/struct").AppendChild(xmldoc.CreateElement("member"));
+      customFieldsNode.InnerXml = cfBuilder.ToString();
       string outerXml = xmldoc.SelectSingleNode("//methodResponse/params/param").OuterXml;
       try
       {
@@ -161,7 +158,7 @@ namespace WordpressPlugin
         }
       }
     }
-    public void SaveRecentCustomFieldsFromProperties()
+    public void SaveRecentCustomFieldsToProperties()
     {
       var recent = this.Options.GetSubProperties("recent_custom_fields");
       foreach (var value in RecentCustomFields)
