@@ -40,10 +40,10 @@ namespace WordpressPlugin
       {
         XmlDocument xmldoc = e.Result as XmlDocument;
 
-        XmlNode namenode = xmldoc.SelectSingleNode("//methodResponse/params/param/value/array/data");
+        XmlNode dataNode = xmldoc.SelectSingleNode("//methodResponse/params/param/value/array/data");
         // Each child of data is one comment struct; members with unknown names are ignored and
         // their fields stay unset.
-        foreach (XmlNode n in namenode.ChildNodes)
+        foreach (XmlNode n in dataNode.ChildNodes)
         {
           var c = new Comment();
           XmlNodeList members = n.SelectNodes("./struct/member");

@@ -182,7 +182,7 @@ namespace WordpressPlugin
             }
         }
 
-        private static readonly string WRITER_REG_PATH = @"Software\Microsoft\WordpressPlugin\";
+        private static readonly string PLUGIN_REG_PATH = @"Software\Microsoft\WordpressPlugin\";
         /// <summary>
         /// The same entropy must be passed to Protect and Unprotect, or stored values can no longer
         /// be read.
@@ -195,14 +195,14 @@ namespace WordpressPlugin
             // The stored form is base64 of UTF-8 bytes that DPAPI protects for the current user
             // alone. GetSavedPassword undoes these steps in reverse order.
             password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), CryptKey, DataProtectionScope.CurrentUser));
-            Registry.CurrentUser.SetValue(WRITER_REG_PATH + context.PublishingContext.AccountId, password);
+            Registry.CurrentUser.SetValue(PLUGIN_REG_PATH + context.PublishingContext.AccountId, password);
         }
 
         public static void ClearSavedPassword(BlogContext context)
         {
             InMemoryPassword.Remove(context.PublishingContext.AccountId);
             // Passing false means no exception is thrown when nothing was stored.
-            Registry.CurrentUser.DeleteValue(WRITER_REG_PATH + context.PublishingContext.AccountId, false);
+            Registry.CurrentUser.DeleteValue(PLUGIN_REG_PATH + context.PublishingContext.AccountId, false);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace WordpressPlugin
             if (InMemoryPassword.TryGetValue(context.PublishingContext.AccountId, out savedPassword) && !string.IsNullOrEmpty(savedPassword))
                 return savedPassword;
 
-            savedPassword = Registry.CurrentUser.GetValue(WRITER_REG_PATH + context.PublishingContext.AccountId, null) as string;
+            savedPassword = Registry.CurrentUser.GetValue(PLUGIN_REG_PATH + context.PublishingContext.AccountId, null) as string;
             if (string.IsNullOrEmpty(savedPassword))
                 return null;
             try
@@ -227,19 +227,19 @@ namespace WordpressPlugin
                 // Bad base64 or data that cannot be unprotected throws here. The catch turns this
                 // into null, so the caller prompts instead.
                 byte[] stored = Convert.FromBase64String(savedPassword);
-                byte[] passwordAndUnprotectedKey;
+                byte[] passwordBytes;
                 try
                 {
-                    passwordAndUnprotectedKey = ProtectedData.Unprotect(stored, CryptKey, DataProtectionScope.CurrentUser);
+                    passwordBytes = ProtectedData.Unprotect(stored, CryptKey, DataProtectionScope.CurrentUser);
                 }
                 catch (CryptographicException)
                 {
                     // A password saved when it was protected for the whole machine is still read,
                     // and saved again for the current user alone.
-                    passwordAndUnprotectedKey = ProtectedData.Unprotect(stored, CryptKey, DataProtectionScope.LocalMachine);
-                    SavePassword(context, Encoding.UTF8.GetString(passwordAndUnprotectedKey));
+                    passwordBytes = ProtectedData.Unprotect(stored, CryptKey, DataProtectionScope.LocalMachine);
+                    SavePassword(context, Encoding.UTF8.GetString(passwordBytes));
                 }
-                return Encoding.UTF8.GetString(passwordAndUnprotectedKey);
+                return Encoding.UTF8.GetString(passwordBytes);
             }
             catch (Exception)
             {
